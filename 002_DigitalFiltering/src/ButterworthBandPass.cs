@@ -1,0 +1,84 @@
+using System;
+
+namespace DigitalFiltering;
+
+/// <summary>
+/// The band-pass constructor takes one more frequency argument than the low- and high-pass
+/// constructors.
+/// </summary>
+public class ButterworthBandPassBase : ButterworthBandPassHandle, IFilter
+{
+	public unsafe ButterworthBandPassBase(int* order, double* f1, double* f2, double* f3)
+	{
+		// Disposes the native object only when setup threw, before the exception propagates.
+		bool flag = false;
+		try
+		{
+			Module1.aew((Dsp.Butterworth.BandPassBase*)native, *order, *f1, *f2, *f3);
+			GC.KeepAlive(this);
+			flag = true;
+		}
+		finally
+		{
+			if (!flag)
+			{
+				Dispose(disposing: true);
+			}
+		}
+	}
+
+	public virtual unsafe void Reset()
+	{
+		// Band-pass filters use the wider state block at 1240 bytes and the matching reset
+		// routine.
+		Module1.vm((Dsp.FilterResetStateWide*)((nint)native + 1240));
+		GC.KeepAlive(this);
+	}
+
+	public virtual unsafe double[,] GetFilterCoeffs()
+	{
+		// The leading int is the section count; a count of 0 gives a 0×6 array.
+		double[,] array = new double[*(uint*)native, 6];
+		int num = 0;
+		// Guards the do-while, whose body would otherwise run once with no sections.
+		if (0 < *(int*)native)
+		{
+			// Sections are 48 bytes each, starting at byte 88, with the gain first.
+			int* ptr = (int*)((nint)native + 88);
+			do
+			{
+				// Row order is 40, 24, 32, gain, 8, 16, each multiplied by the gain.
+				array[num, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
+				array[num, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
+				array[num, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
+				array[num, 3] = *(double*)ptr;
+				array[num, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
+				array[num, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
+				num++;
+				// 12 ints equal 48 bytes, one section.
+				ptr += 12;
+			}
+			while (num < *(int*)native);
+		}
+		GC.KeepAlive(this);
+		return array;
+	}
+}
+
+public class ButterworthBandPass : ButterworthBandPassBase
+{
+	public override double Next(double sample)
+	{
+		return base.Next(sample);
+	}
+
+	public override void Reset()
+	{
+		base.Reset();
+	}
+
+	public override Complex Response(double normalizedFrequency)
+	{
+		return base.Response(normalizedFrequency);
+	}
+}

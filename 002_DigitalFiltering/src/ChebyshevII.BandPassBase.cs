@@ -1,0 +1,26 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace DigitalFiltering;
+
+public class ChebyshevIIBandPassHandle : IDisposable
+{
+	protected unsafe Dsp.ChebyshevIIBandPassNative* native;
+
+	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+	{
+		if (disposing)
+		{
+			// Band-pass objects in this layout need 1392 bytes passed to delete.
+			Module1.delete(native, 1392u);
+			// Keeps this wrapper reachable until the native call returns.
+			GC.KeepAlive(this);
+		}
+	}
+
+	public void Dispose()
+	{
+		Dispose(disposing: true);
+		GC.SuppressFinalize(this);
+	}
+}

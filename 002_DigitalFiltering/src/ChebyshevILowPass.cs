@@ -1,0 +1,84 @@
+using System;
+
+namespace DigitalFiltering;
+
+public class ChebyshevILowPassBase : ChebyshevILowPassHandle, IFilter
+{
+	/// <summary>
+	/// rippleDB is passed to the native setup between the order and the frequencies, and the
+	/// argument order has to match.
+	/// </summary>
+	public unsafe ChebyshevILowPassBase(int* order, double* rippleDB, double* f1, double* f2)
+	{
+		// Disposes the native object only when setup threw, before the exception propagates.
+		bool flag = false;
+		try
+		{
+			Module1.afe((Dsp.ChebyshevI.LowPassBase*)native, *order, *rippleDB, *f1, *f2);
+			GC.KeepAlive(this);
+			flag = true;
+		}
+		finally
+		{
+			if (!flag)
+			{
+				Dispose(disposing: true);
+			}
+		}
+	}
+
+	public virtual unsafe void Reset()
+	{
+		// The extra 8 bytes shift the state block to 800.
+		Module1.vl((Dsp.FilterResetState*)((nint)native + 800));
+		GC.KeepAlive(this);
+	}
+
+	public virtual unsafe double[,] GetFilterCoeffs()
+	{
+		// The leading int is the section count; a count of 0 gives a 0×6 array.
+		double[,] array = new double[*(uint*)native, 6];
+		int num = 0;
+		// Guards the do-while, whose body would otherwise run once with no sections.
+		if (0 < *(int*)native)
+		{
+			// Sections start at 96 here, 8 bytes later than in Butterworth and Bessel, and are 48
+			// bytes each with the gain first.
+			int* ptr = (int*)((nint)native + 96);
+			do
+			{
+				// Row order is 40, 24, 32, gain, 8, 16, each multiplied by the gain.
+				array[num, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
+				array[num, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
+				array[num, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
+				array[num, 3] = *(double*)ptr;
+				array[num, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
+				array[num, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
+				num++;
+				// 12 ints equal 48 bytes, one section.
+				ptr += 12;
+			}
+			while (num < *(int*)native);
+		}
+		GC.KeepAlive(this);
+		return array;
+	}
+}
+
+public class ChebyshevILowPass : ChebyshevILowPassBase
+{
+	public override double Next(double sample)
+	{
+		return base.Next(sample);
+	}
+
+	public override void Reset()
+	{
+		base.Reset();
+	}
+
+	public override Complex Response(double normalizedFrequency)
+	{
+		return base.Response(normalizedFrequency);
+	}
+}

@@ -1,0 +1,82 @@
+using System;
+
+namespace DigitalFiltering;
+
+public class EllipticLowPassBase : EllipticLowPassHandle, IFilter
+{
+	/// <summary>
+	/// Takes rippleDB plus three frequencies, passed to the native setup in this order.
+	/// </summary>
+	public unsafe EllipticLowPassBase(int* order, double* rippleDB, double* f1, double* f2, double* f3)
+	{
+		// Disposes the native object only when setup threw, before the exception propagates.
+		bool flag = false;
+		try
+		{
+			Module1.aev((Dsp.Elliptic.LowPassBase*)native, *order, *rippleDB, *f1, *f2, *f3);
+			GC.KeepAlive(this);
+			flag = true;
+		}
+		finally
+		{
+			if (!flag)
+			{
+				Dispose(disposing: true);
+			}
+		}
+	}
+
+	public virtual unsafe void Reset()
+	{
+		// The state block sits at 12864 in the elliptic layout.
+		Module1.vl((Dsp.FilterResetState*)((nint)native + 12864));
+		GC.KeepAlive(this);
+	}
+
+	public virtual unsafe double[,] GetFilterCoeffs()
+	{
+		// The leading int is the section count; a count of 0 gives a 0×6 array.
+		double[,] array = new double[*(uint*)native, 6];
+		int num = 0;
+		// Guards the do-while, whose body would otherwise run once with no sections.
+		if (0 < *(int*)native)
+		{
+			// Sections start at byte 12160 here, are 48 bytes each, and begin with the gain.
+			int* ptr = (int*)((nint)native + 12160);
+			do
+			{
+				// Row order is 40, 24, 32, gain, 8, 16, each multiplied by the gain.
+				array[num, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
+				array[num, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
+				array[num, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
+				array[num, 3] = *(double*)ptr;
+				array[num, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
+				array[num, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
+				num++;
+				// 12 ints equal 48 bytes, one section.
+				ptr += 12;
+			}
+			while (num < *(int*)native);
+		}
+		GC.KeepAlive(this);
+		return array;
+	}
+}
+
+public class EllipticLowPass : EllipticLowPassBase
+{
+	public override double Next(double sample)
+	{
+		return base.Next(sample);
+	}
+
+	public override void Reset()
+	{
+		base.Reset();
+	}
+
+	public override Complex Response(double normalizedFrequency)
+	{
+		return base.Response(normalizedFrequency);
+	}
+}
