@@ -7,6 +7,11 @@ public class BesselBandPassHandle : IDisposable
 {
 	protected unsafe Dsp.BesselBandPassNative* native;
 
+	protected unsafe BesselBandPassHandle()
+	{
+		native = (Dsp.BesselBandPassNative*)Module1.@new(1384u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

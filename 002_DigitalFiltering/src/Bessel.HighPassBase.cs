@@ -7,6 +7,11 @@ public class BesselHighPassHandle : IDisposable
 {
 	protected unsafe Dsp.BesselHighPassNative* native;
 
+	protected unsafe BesselHighPassHandle()
+	{
+		native = (Dsp.BesselHighPassNative*)Module1.@new(872u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

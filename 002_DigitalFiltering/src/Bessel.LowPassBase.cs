@@ -7,6 +7,11 @@ public class BesselLowPassHandle : IDisposable
 {
 	protected unsafe Dsp.BesselLowPassNative* native;
 
+	protected unsafe BesselLowPassHandle()
+	{
+		native = (Dsp.BesselLowPassNative*)Module1.@new(872u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

@@ -4,6 +4,40 @@ namespace DigitalFiltering;
 
 public class BesselBandPassBase : BesselBandPassHandle, IFilter
 {
+	public unsafe BesselBandPassBase(int* order, double* f1, double* f2, double* f3)
+	{
+		// Disposes the native object only when setup threw, before the exception propagates.
+		bool flag = false;
+		try
+		{
+			Module1.besselBandPass((Dsp.Bessel.BandPassBase*)native, *order, *f1, *f2, *f3);
+			GC.KeepAlive(this);
+			flag = true;
+		}
+		finally
+		{
+			if (!flag)
+			{
+				Dispose(disposing: true);
+			}
+		}
+	}
+
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 88 over the state block at 1240.
+		double result = Module1.next(native, 88, 1240, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 88, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// Band-pass filters use the wider state block at 1240 bytes.
@@ -43,6 +77,11 @@ public class BesselBandPassBase : BesselBandPassHandle, IFilter
 
 public class BesselBandPass : BesselBandPassBase
 {
+	public unsafe BesselBandPass(int order, double sampleRate, double centerFrequency, double widthFrequency)
+		: base(&order, &sampleRate, &centerFrequency, &widthFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

@@ -4,6 +4,40 @@ namespace DigitalFiltering;
 
 public class BesselHighPassBase : BesselHighPassHandle, IFilter
 {
+	public unsafe BesselHighPassBase(int* order, double* f1, double* f2)
+	{
+		// Disposes the native object only when setup threw, before the exception propagates.
+		bool flag = false;
+		try
+		{
+			Module1.besselHighPass((Dsp.Bessel.HighPassBase*)native, *order, *f1, *f2);
+			GC.KeepAlive(this);
+			flag = true;
+		}
+		finally
+		{
+			if (!flag)
+			{
+				Dispose(disposing: true);
+			}
+		}
+	}
+
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 88 over the state block at 792.
+		double result = Module1.next(native, 88, 792, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 88, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// The state block starts 792 bytes in; resetting it leaves the coefficients intact.
@@ -43,6 +77,11 @@ public class BesselHighPassBase : BesselHighPassHandle, IFilter
 
 public class BesselHighPass : BesselHighPassBase
 {
+	public unsafe BesselHighPass(int order, double sampleRate, double cutoffFrequency)
+		: base(&order, &sampleRate, &cutoffFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

@@ -2,11 +2,43 @@ using System;
 
 namespace DigitalFiltering;
 
-/// <summary>
-/// No constructor is declared here, so nothing in this class sets up the native design.
-/// </summary>
 public class BesselLowPassBase : BesselLowPassHandle, IFilter
 {
+	public unsafe BesselLowPassBase(int* order, double* f1, double* f2)
+	{
+		// The flag is set only after native setup succeeds, so the finally block disposes the
+		// native object only when setup threw, before the exception propagates.
+		bool flag = false;
+		try
+		{
+			Module1.besselLowPass((Dsp.Bessel.LowPassBase*)native, *order, *f1, *f2);
+			GC.KeepAlive(this);
+			flag = true;
+		}
+		finally
+		{
+			if (!flag)
+			{
+				Dispose(disposing: true);
+			}
+		}
+	}
+
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 88 over the state block at 792.
+		double result = Module1.next(native, 88, 792, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 88, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// The state block starts 792 bytes in; resetting it leaves the coefficients intact.
@@ -46,6 +78,11 @@ public class BesselLowPassBase : BesselLowPassHandle, IFilter
 
 public class BesselLowPass : BesselLowPassBase
 {
+	public unsafe BesselLowPass(int order, double sampleRate, double cutoffFrequency)
+		: base(&order, &sampleRate, &cutoffFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

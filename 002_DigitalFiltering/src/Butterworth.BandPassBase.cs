@@ -7,6 +7,11 @@ public class ButterworthBandPassHandle : IDisposable
 {
 	protected unsafe Dsp.ButterworthBandPassNative* native;
 
+	protected unsafe ButterworthBandPassHandle()
+	{
+		native = (Dsp.ButterworthBandPassNative*)Module1.@new(1384u);
+	}
+
 	/// <summary>
 	/// Band-pass objects are larger, so delete has to be given 1384 bytes.
 	/// </summary>

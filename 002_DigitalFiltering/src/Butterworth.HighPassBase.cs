@@ -7,6 +7,11 @@ public class ButterworthHighPassHandle : IDisposable
 {
 	protected unsafe Dsp.ButterworthHighPassNative* native;
 
+	protected unsafe ButterworthHighPassHandle()
+	{
+		native = (Dsp.ButterworthHighPassNative*)Module1.@new(872u);
+	}
+
 	/// <summary>
 	/// The size passed to delete has to match the native object's size, 872 bytes here.
 	/// </summary>

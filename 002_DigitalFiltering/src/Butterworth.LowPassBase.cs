@@ -11,6 +11,11 @@ public class ButterworthLowPassHandle : IDisposable
 {
 	protected unsafe Dsp.ButterworthLowPassNative* native;
 
+	protected unsafe ButterworthLowPassHandle()
+	{
+		native = (Dsp.ButterworthLowPassNative*)Module1.@new(872u);
+	}
+
 	/// <summary>
 	/// The size passed to delete has to match the native object's size, which is 872 bytes for this
 	/// filter.

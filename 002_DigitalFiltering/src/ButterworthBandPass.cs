@@ -27,6 +27,21 @@ public class ButterworthBandPassBase : ButterworthBandPassHandle, IFilter
 		}
 	}
 
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 88 over the state block at 1240.
+		double result = Module1.next(native, 88, 1240, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 88, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// Band-pass filters use the wider state block at 1240 bytes and the matching reset
@@ -67,6 +82,11 @@ public class ButterworthBandPassBase : ButterworthBandPassHandle, IFilter
 
 public class ButterworthBandPass : ButterworthBandPassBase
 {
+	public unsafe ButterworthBandPass(int order, double sampleRate, double centerFrequency, double widthFrequency)
+		: base(&order, &sampleRate, &centerFrequency, &widthFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

@@ -23,6 +23,21 @@ public class ButterworthHighPassBase : ButterworthHighPassHandle, IFilter
 		}
 	}
 
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 88 over the state block at 792.
+		double result = Module1.next(native, 88, 792, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 88, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// The state block starts 792 bytes in; resetting it leaves the coefficients intact.
@@ -62,6 +77,11 @@ public class ButterworthHighPassBase : ButterworthHighPassHandle, IFilter
 
 public class ButterworthHighPass : ButterworthHighPassBase
 {
+	public unsafe ButterworthHighPass(int order, double sampleRate, double cutoffFrequency)
+		: base(&order, &sampleRate, &cutoffFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

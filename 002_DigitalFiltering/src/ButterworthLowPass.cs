@@ -28,6 +28,21 @@ public class ButterworthLowPassBase : ButterworthLowPassHandle, IFilter
 		}
 	}
 
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 88 over the state block at 792.
+		double result = Module1.next(native, 88, 792, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 88, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// The filter state sits 792 bytes into the native object; resetting clears history and
@@ -79,6 +94,11 @@ public class ButterworthLowPassBase : ButterworthLowPassHandle, IFilter
 /// </summary>
 public class ButterworthLowPass : ButterworthLowPassBase
 {
+	public unsafe ButterworthLowPass(int order, double sampleRate, double cutoffFrequency)
+		: base(&order, &sampleRate, &cutoffFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

@@ -7,6 +7,11 @@ public class ChebyshevIBandPassHandle : IDisposable
 {
 	protected unsafe Dsp.ChebyshevIBandPassNative* native;
 
+	protected unsafe ChebyshevIBandPassHandle()
+	{
+		native = (Dsp.ChebyshevIBandPassNative*)Module1.@new(1392u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

@@ -7,6 +7,11 @@ public class ChebyshevIHighPassHandle : IDisposable
 {
 	protected unsafe Dsp.ChebyshevIHighPassNative* native;
 
+	protected unsafe ChebyshevIHighPassHandle()
+	{
+		native = (Dsp.ChebyshevIHighPassNative*)Module1.@new(880u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

@@ -7,6 +7,11 @@ public class ChebyshevILowPassHandle : IDisposable
 {
 	protected unsafe Dsp.ChebyshevILowPassNative* native;
 
+	protected unsafe ChebyshevILowPassHandle()
+	{
+		native = (Dsp.ChebyshevILowPassNative*)Module1.@new(880u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

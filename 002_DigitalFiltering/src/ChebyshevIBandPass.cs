@@ -23,6 +23,21 @@ public class ChebyshevIBandPassBase : ChebyshevIBandPassHandle, IFilter
 		}
 	}
 
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 96 over the state block at 1248.
+		double result = Module1.next(native, 96, 1248, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 96, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// The wide state block is at 1248, 8 bytes past the Butterworth band-pass offset.
@@ -62,6 +77,11 @@ public class ChebyshevIBandPassBase : ChebyshevIBandPassHandle, IFilter
 
 public class ChebyshevIBandPass : ChebyshevIBandPassBase
 {
+	public unsafe ChebyshevIBandPass(int order, double rippleDB, double sampleRate, double centerFrequency, double widthFrequency)
+		: base(&order, &rippleDB, &sampleRate, &centerFrequency, &widthFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

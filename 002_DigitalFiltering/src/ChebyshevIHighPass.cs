@@ -23,6 +23,21 @@ public class ChebyshevIHighPassBase : ChebyshevIHighPassHandle, IFilter
 		}
 	}
 
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 96 over the state block at 800.
+		double result = Module1.next(native, 96, 800, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 96, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// The state block is at 800 in this layout.
@@ -62,6 +77,11 @@ public class ChebyshevIHighPassBase : ChebyshevIHighPassHandle, IFilter
 
 public class ChebyshevIHighPass : ChebyshevIHighPassBase
 {
+	public unsafe ChebyshevIHighPass(int order, double rippleDB, double sampleRate, double cutoffFrequency)
+		: base(&order, &rippleDB, &sampleRate, &cutoffFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

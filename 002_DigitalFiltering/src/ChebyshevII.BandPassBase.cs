@@ -7,6 +7,11 @@ public class ChebyshevIIBandPassHandle : IDisposable
 {
 	protected unsafe Dsp.ChebyshevIIBandPassNative* native;
 
+	protected unsafe ChebyshevIIBandPassHandle()
+	{
+		native = (Dsp.ChebyshevIIBandPassNative*)Module1.@new(1392u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

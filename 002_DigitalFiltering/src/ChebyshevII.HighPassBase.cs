@@ -7,6 +7,11 @@ public class ChebyshevIIHighPassHandle : IDisposable
 {
 	protected unsafe Dsp.ChebyshevIIHighPassNative* native;
 
+	protected unsafe ChebyshevIIHighPassHandle()
+	{
+		native = (Dsp.ChebyshevIIHighPassNative*)Module1.@new(880u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

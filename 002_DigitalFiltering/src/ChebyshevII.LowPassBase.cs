@@ -7,6 +7,11 @@ public class ChebyshevIILowPassHandle : IDisposable
 {
 	protected unsafe Dsp.ChebyshevIILowPassNative* native;
 
+	protected unsafe ChebyshevIILowPassHandle()
+	{
+		native = (Dsp.ChebyshevIILowPassNative*)Module1.@new(880u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

@@ -27,6 +27,21 @@ public class ChebyshevILowPassBase : ChebyshevILowPassHandle, IFilter
 		}
 	}
 
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 96 over the state block at 800.
+		double result = Module1.next(native, 96, 800, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 96, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// The extra 8 bytes shift the state block to 800.
@@ -67,6 +82,11 @@ public class ChebyshevILowPassBase : ChebyshevILowPassHandle, IFilter
 
 public class ChebyshevILowPass : ChebyshevILowPassBase
 {
+	public unsafe ChebyshevILowPass(int order, double rippleDB, double sampleRate, double cutoffFrequency)
+		: base(&order, &rippleDB, &sampleRate, &cutoffFrequency)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);

@@ -7,6 +7,11 @@ public class EllipticLowPassHandle : IDisposable
 {
 	protected unsafe Dsp.EllipticLowPassNative* native;
 
+	protected unsafe EllipticLowPassHandle()
+	{
+		native = (Dsp.EllipticLowPassNative*)Module1.@new(12944u);
+	}
+
 	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		if (disposing)

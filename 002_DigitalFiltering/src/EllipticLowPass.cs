@@ -26,6 +26,21 @@ public class EllipticLowPassBase : EllipticLowPassHandle, IFilter
 		}
 	}
 
+	public virtual unsafe double Next(double sample)
+	{
+		// Runs the sample through the sections at 12160 over the state block at 12864.
+		double result = Module1.next(native, 12160, 12864, sample);
+		GC.KeepAlive(this);
+		return result;
+	}
+
+	public virtual unsafe Complex Response(double normalizedFrequency)
+	{
+		Complex result = Module1.response(native, 12160, normalizedFrequency);
+		GC.KeepAlive(this);
+		return result;
+	}
+
 	public virtual unsafe void Reset()
 	{
 		// The state block sits at 12864 in the elliptic layout.
@@ -65,6 +80,11 @@ public class EllipticLowPassBase : EllipticLowPassHandle, IFilter
 
 public class EllipticLowPass : EllipticLowPassBase
 {
+	public unsafe EllipticLowPass(int order, double rippleDB, double sampleRate, double cutoffFrequency, double stopbandDB)
+		: base(&order, &rippleDB, &sampleRate, &cutoffFrequency, &stopbandDB)
+	{
+	}
+
 	public override double Next(double sample)
 	{
 		return base.Next(sample);
