@@ -1,0 +1,6 @@
+namespace DradeNor.Motions.Features
+{
+    public class MotionRanges
+    {
+    }
+}

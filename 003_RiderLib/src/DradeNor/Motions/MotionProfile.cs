@@ -1,0 +1,10 @@
+namespace DradeNor.Motions
+{
+    public class MotionProfile
+    {
+        public static MotionProfile Default
+        {
+            get { return new MotionProfile(); }
+        }
+    }
+}

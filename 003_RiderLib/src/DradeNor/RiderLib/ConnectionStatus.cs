@@ -1,0 +1,11 @@
+namespace DradeNor.RiderLib
+{
+    public enum ConnectionStatus
+    {
+        Down,
+        InitializedOnly,
+        Connected,
+        Error,
+        Failed
+    }
+}

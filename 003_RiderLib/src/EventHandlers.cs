@@ -1,0 +1,6 @@
+namespace DradeNor.RiderLib
+{
+    public unsafe struct EventHandlers
+    {
+    }
+}
