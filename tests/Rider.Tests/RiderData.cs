@@ -47,6 +47,10 @@ namespace Rider.Tests
     {
         readonly List<(string Name, string Message)> events = new List<(string, string)>();
 
+        public EventRecorder()
+        {
+        }
+
         public EventRecorder(RiderConnection connection)
         {
             connection.GameConnected += (s, e) => Add(("GameConnected", e.ErrorMessage));
@@ -59,7 +63,7 @@ namespace Rider.Tests
             connection.PlatformMotionLimitsFailure += (s, e) => Add(("PlatformMotionLimitsFailure", e.ErrorMessage));
         }
 
-        void Add((string, string) e)
+        public void Add((string, string) e)
         {
             lock (events)
             {
