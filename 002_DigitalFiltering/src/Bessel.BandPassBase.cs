@@ -18,6 +18,7 @@ public class BesselBandPassHandle : IDisposable
 		{
 			// Band-pass objects need 1384 bytes passed to delete.
 			Module1.delete(native, 1384u);
+			native = null;
 			// Keeps this wrapper reachable until the native call returns.
 			GC.KeepAlive(this);
 		}

@@ -18,6 +18,7 @@ public class BesselLowPassHandle : IDisposable
 		{
 			// The size passed to delete has to match the native object's size, 872 bytes here.
 			Module1.delete(native, 872u);
+			native = null;
 			// Keeps this wrapper reachable until the native call returns.
 			GC.KeepAlive(this);
 		}

@@ -20,6 +20,7 @@ public class ButterworthBandPassHandle : IDisposable
 		if (disposing)
 		{
 			Module1.delete(native, 1384u);
+			native = null;
 			// Keeps this wrapper reachable until the native call returns.
 			GC.KeepAlive(this);
 		}

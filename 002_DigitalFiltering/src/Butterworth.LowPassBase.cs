@@ -25,6 +25,7 @@ public class ButterworthLowPassHandle : IDisposable
 		if (disposing)
 		{
 			Module1.delete(native, 872u);
+			native = null;
 			// Keeps this wrapper reachable until the native call returns, so the GC cannot collect
 			// it mid-call.
 			GC.KeepAlive(this);

@@ -18,6 +18,7 @@ public class ChebyshevILowPassHandle : IDisposable
 		{
 			// Chebyshev objects are 8 bytes larger, so delete has to be given 880 bytes.
 			Module1.delete(native, 880u);
+			native = null;
 			// Keeps this wrapper reachable until the native call returns.
 			GC.KeepAlive(this);
 		}

@@ -18,6 +18,7 @@ public class ChebyshevIIBandPassHandle : IDisposable
 		{
 			// Band-pass objects in this layout need 1392 bytes passed to delete.
 			Module1.delete(native, 1392u);
+			native = null;
 			// Keeps this wrapper reachable until the native call returns.
 			GC.KeepAlive(this);
 		}

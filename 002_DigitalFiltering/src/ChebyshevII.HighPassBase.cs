@@ -18,6 +18,7 @@ public class ChebyshevIIHighPassHandle : IDisposable
 		{
 			// The size passed to delete has to be 880 bytes for this layout.
 			Module1.delete(native, 880u);
+			native = null;
 			// Keeps this wrapper reachable until the native call returns.
 			GC.KeepAlive(this);
 		}

@@ -18,6 +18,7 @@ public class EllipticLowPassHandle : IDisposable
 		{
 			// The elliptic object is far larger, so delete has to be given 12944 bytes.
 			Module1.delete(native, 12944u);
+			native = null;
 			// Keeps this wrapper reachable until the native call returns.
 			GC.KeepAlive(this);
 		}

@@ -123,6 +123,8 @@ namespace Rider.Tests
             using (var low = new EllipticLowPass(5, 1, Rate, 50, 60))
             {
                 Check(low, 3, 1, 5, 450, 50, Math.Pow(10, -1.0 / 20));
+                // The using block disposes it a second time, which must not free the native filter again.
+                low.Dispose();
             }
         }
 
