@@ -444,7 +444,7 @@ namespace DradeNor.Resources
 
         private const int FILE_ATTRIBUTE_DIRECTORY = 0x10;
         private const int FILE_ATTRIBUTE_NORMAL = 0x80;
-        [DllImport("shlwapi.dll", SetLastError = true)]
+        [DllImport("shlwapi.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern int PathRelativePathTo(StringBuilder pszPath, string pszFrom, int dwAttrFrom, string pszTo, int dwAttrTo);
 
         // shlwapi PathFileExists can't handle directories with more than 259 characters.

@@ -1,16 +1,17 @@
 /*
  * Stand-in for PathRelativePathTo from shlwapi.dll, the Windows shell path library, which is not on
  * this machine. Only the function FileSystem.GetRelativePath calls, for '/' paths, with the
- * DllImport's marshalling here: UTF-8 strings and a 260-byte output buffer.
+ * DllImport's marshalling here: UTF-16 strings and a 260-character output buffer.
  */
 #include <string.h>
+#include <uchar.h>
 
 #define FILE_ATTRIBUTE_DIRECTORY 0x10
 #define MAX_PATH 260
 #define MAX_PARTS 128
 
 /* Splits path into its components; an absolute path starts with an empty one (the root). */
-static int split(const char *path, size_t len, const char **parts, size_t *lens)
+static int split(const char16_t *path, size_t len, const char16_t **parts, size_t *lens)
 {
     int n = 0;
     size_t start = 0;
@@ -27,35 +28,46 @@ static int split(const char *path, size_t len, const char **parts, size_t *lens)
     return n;
 }
 
-static int append(char *out, size_t *used, const char *text, size_t len)
+static size_t length(const char16_t *text)
+{
+    size_t len = 0;
+    while (text[len]) {
+        len++;
+    }
+    return len;
+}
+
+static int append(char16_t *out, size_t *used, const char16_t *text, size_t len)
 {
     if (*used + len >= MAX_PATH) {
         return 0;
     }
-    memcpy(out + *used, text, len);
+    memcpy(out + *used, text, len * sizeof(char16_t));
     *used += len;
-    out[*used] = '\0';
+    out[*used] = 0;
     return 1;
 }
 
-int PathRelativePathTo(char *out, const char *from, int fromAttr, const char *to, int toAttr)
+int PathRelativePathTo(char16_t *out, const char16_t *from, int fromAttr, const char16_t *to, int toAttr)
 {
-    const char *fromParts[MAX_PARTS], *toParts[MAX_PARTS];
+    const char16_t *fromParts[MAX_PARTS], *toParts[MAX_PARTS];
     size_t fromLens[MAX_PARTS], toLens[MAX_PARTS];
-    size_t fromLen = strlen(from);
+    size_t fromLen = length(from);
     (void)toAttr;
 
     /* A file's base is its parent folder. */
     if (!(fromAttr & FILE_ATTRIBUTE_DIRECTORY)) {
-        const char *slash = strrchr(from, '/');
-        fromLen = slash ? (size_t)(slash - from) : 0;
+        while (fromLen > 0 && from[fromLen - 1] != '/') {
+            fromLen--;
+        }
+        fromLen = fromLen > 0 ? fromLen - 1 : 0;
     }
     int fromCount = split(from, fromLen, fromParts, fromLens);
-    int toCount = split(to, strlen(to), toParts, toLens);
+    int toCount = split(to, length(to), toParts, toLens);
 
     int common = 0;
     while (common < fromCount && common < toCount && fromLens[common] == toLens[common]
-           && strncmp(fromParts[common], toParts[common], fromLens[common]) == 0) {
+           && memcmp(fromParts[common], toParts[common], fromLens[common] * sizeof(char16_t)) == 0) {
         common++;
     }
     if (common == 0) {
@@ -63,17 +75,17 @@ int PathRelativePathTo(char *out, const char *from, int fromAttr, const char *to
     }
 
     size_t used = 0;
-    out[0] = '\0';
-    if (common == fromCount && !append(out, &used, "./", 2)) {
+    out[0] = 0;
+    if (common == fromCount && !append(out, &used, u"./", 2)) {
         return 0;
     }
     for (int i = common; i < fromCount; i++) {
-        if (!append(out, &used, "../", 3)) {
+        if (!append(out, &used, u"../", 3)) {
             return 0;
         }
     }
     for (int i = common; i < toCount; i++) {
-        if ((i > common && !append(out, &used, "/", 1)) || !append(out, &used, toParts[i], toLens[i])) {
+        if ((i > common && !append(out, &used, u"/", 1)) || !append(out, &used, toParts[i], toLens[i])) {
             return 0;
         }
     }

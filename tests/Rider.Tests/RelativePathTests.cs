@@ -12,6 +12,7 @@ namespace Rider.Tests
         {
             Assert.Equal("b/c.txt", FileSystem.GetRelativePath("/data/a", "/data/a/b/c.txt"));
             Assert.Equal("../x/y.txt", FileSystem.GetRelativePath("/data/a", "/data/x/y.txt"));
+            Assert.Equal("../Пользователь/y.txt", FileSystem.GetRelativePath("/data/a", "/data/Пользователь/y.txt"));
 
             string dir = Directory.CreateTempSubdirectory("rider-rel").FullName;
             string file = Path.Combine(dir, "base.txt");
