@@ -44,7 +44,9 @@ namespace RiderApp
                     // other name returns null so the runtime keeps probing the usual way.
                     if (a.Name.StartsWith("DradeNor") && a.Name.Split('.').Length == 2)
                     {
-                        return Assembly.Load(LoadAssembly(a.Name));
+                        // Null means the container lacks the module and shutdown has begun.
+                        byte[] raw = LoadAssembly(a.Name);
+                        return raw == null ? null : Assembly.Load(raw);
                     }
                     return null;
                 };
@@ -150,7 +152,8 @@ namespace RiderApp
             if (aSize == 0)
             {
                 MessageBox.Show("Critical error occured. Cannot load module " + name + ". Please reinstall application.");
-                Shutdown(1);
+                // Modules may be resolved on any thread, and Shutdown belongs to the UI thread.
+                Dispatcher.BeginInvoke(new Action(() => Shutdown(1)));
             }
             else
             {
