@@ -1,6 +1,4 @@
-using System.Runtime.CompilerServices;
 using DradeNor.RiderLib;
-using System.Xml.Serialization;
 
 /// <summary>
 /// Pairs an unmanaged pointer to a callback table with an integer handle.

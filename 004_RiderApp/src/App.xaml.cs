@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
-using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
 using DradeNor.Rider;

@@ -7,8 +7,6 @@ using DradeNor.Motions;
 using DradeNor.Motions.Features;
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
-using System.Xml.Serialization;
 
 namespace DradeNor.RiderLib
 {
