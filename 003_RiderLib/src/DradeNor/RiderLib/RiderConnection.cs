@@ -5,6 +5,7 @@ using DradeNor.GameInterface;
 using DradeNor.InteractionLogic;
 using DradeNor.Motions;
 using DradeNor.Motions.Features;
+using DradeNor.Resources;
 using System;
 using System.Collections.Generic;
 
@@ -174,8 +175,8 @@ namespace DradeNor.RiderLib
         {
             try
             {
-                var gameConfig = (GameConfig)Support.LoadConfig<GameConfig>(gameConfigDirectory, $"game_config.xml", key);
-                var motionConfig = (GameMotionConfig)Support.LoadConfig<GameMotionConfig>(gameConfigDirectory, $"game_motion_config.xml", key);
+                var gameConfig = Support.LoadConfig<GameConfig>(gameConfigDirectory, FileSystem.GameConfigFileName, key);
+                var motionConfig = Support.LoadConfig<GameMotionConfig>(gameConfigDirectory, FileSystem.GameMotionConfigFileName, key);
                 ConnectGame(gameConfig, motionConfig);
             }
             catch (Exception exception)
@@ -210,7 +211,7 @@ namespace DradeNor.RiderLib
         {
             try
             {
-                var motionProfile = (MotionProfile)Support.LoadConfig<MotionProfile>(motionProfilePath, key);
+                var motionProfile = Support.LoadConfig<MotionProfile>(motionProfilePath, key);
                 return ApplyProfile(motionProfile);
             }
             catch (Exception exception)
@@ -328,7 +329,7 @@ namespace DradeNor.RiderLib
         {
             try
             {
-                var rangesLimits = (MotionRanges)Support.LoadConfig<MotionRanges>(rangesLimitsPath, this.key);
+                var rangesLimits = Support.LoadConfig<MotionRanges>(rangesLimitsPath, this.key);
                 return ApplyPlatformMotionLimits(rangesLimits);
             }
             catch (Exception exception)
