@@ -41,7 +41,7 @@ public class BesselBandPassBase : BesselBandPassHandle, IFilter
 	public virtual unsafe void Reset()
 	{
 		// Band-pass filters use the wider state block at 1240 bytes.
-		Module1.vm((Dsp.FilterResetStateWide*)((nint)native + 1240));
+		Module1.resetWide((Dsp.FilterResetStateWide*)((nint)native + 1240));
 		GC.KeepAlive(this);
 	}
 

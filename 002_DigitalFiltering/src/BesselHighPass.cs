@@ -41,7 +41,7 @@ public class BesselHighPassBase : BesselHighPassHandle, IFilter
 	public virtual unsafe void Reset()
 	{
 		// The state block starts 792 bytes in; resetting it leaves the coefficients intact.
-		Module1.vl((Dsp.FilterResetState*)((nint)native + 792));
+		Module1.reset((Dsp.FilterResetState*)((nint)native + 792));
 		GC.KeepAlive(this);
 	}
 

@@ -42,7 +42,7 @@ public class BesselLowPassBase : BesselLowPassHandle, IFilter
 	public virtual unsafe void Reset()
 	{
 		// The state block starts 792 bytes in; resetting it leaves the coefficients intact.
-		Module1.vl((Dsp.FilterResetState*)((nint)native + 792));
+		Module1.reset((Dsp.FilterResetState*)((nint)native + 792));
 		GC.KeepAlive(this);
 	}
 

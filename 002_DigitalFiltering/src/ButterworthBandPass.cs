@@ -14,7 +14,7 @@ public class ButterworthBandPassBase : ButterworthBandPassHandle, IFilter
 		bool flag = false;
 		try
 		{
-			Module1.aew((Dsp.Butterworth.BandPassBase*)native, *order, *f1, *f2, *f3);
+			Module1.butterworthBandPass((Dsp.Butterworth.BandPassBase*)native, *order, *f1, *f2, *f3);
 			GC.KeepAlive(this);
 			flag = true;
 		}
@@ -46,7 +46,7 @@ public class ButterworthBandPassBase : ButterworthBandPassHandle, IFilter
 	{
 		// Band-pass filters use the wider state block at 1240 bytes and the matching reset
 		// routine.
-		Module1.vm((Dsp.FilterResetStateWide*)((nint)native + 1240));
+		Module1.resetWide((Dsp.FilterResetStateWide*)((nint)native + 1240));
 		GC.KeepAlive(this);
 	}
 

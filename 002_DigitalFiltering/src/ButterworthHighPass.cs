@@ -10,7 +10,7 @@ public class ButterworthHighPassBase : ButterworthHighPassHandle, IFilter
 		bool flag = false;
 		try
 		{
-			Module1.aex((Dsp.Butterworth.HighPassBase*)native, *order, *f1, *f2);
+			Module1.butterworthHighPass((Dsp.Butterworth.HighPassBase*)native, *order, *f1, *f2);
 			GC.KeepAlive(this);
 			flag = true;
 		}
@@ -41,7 +41,7 @@ public class ButterworthHighPassBase : ButterworthHighPassHandle, IFilter
 	public virtual unsafe void Reset()
 	{
 		// The state block starts 792 bytes in; resetting it leaves the coefficients intact.
-		Module1.vl((Dsp.FilterResetState*)((nint)native + 792));
+		Module1.reset((Dsp.FilterResetState*)((nint)native + 792));
 		GC.KeepAlive(this);
 	}
 

@@ -15,7 +15,7 @@ public class ButterworthLowPassBase : ButterworthLowPassHandle, IFilter
 		bool flag = false;
 		try
 		{
-			Module1.aey((Dsp.Butterworth.LowPassBase*)native, *order, *f1, *f2);
+			Module1.butterworthLowPass((Dsp.Butterworth.LowPassBase*)native, *order, *f1, *f2);
 			GC.KeepAlive(this);
 			flag = true;
 		}
@@ -47,7 +47,7 @@ public class ButterworthLowPassBase : ButterworthLowPassHandle, IFilter
 	{
 		// The filter state sits 792 bytes into the native object; resetting clears history and
 		// leaves the coefficients intact.
-		Module1.vl((Dsp.FilterResetState*)((nint)native + 792));
+		Module1.reset((Dsp.FilterResetState*)((nint)native + 792));
 		GC.KeepAlive(this);
 	}
 

@@ -10,7 +10,7 @@ public class ChebyshevIBandPassBase : ChebyshevIBandPassHandle, IFilter
 		bool flag = false;
 		try
 		{
-			Module1.afc((Dsp.ChebyshevI.BandPassBase*)native, *order, *rippleDB, *f1, *f2, *f3);
+			Module1.chebyshevIBandPass((Dsp.ChebyshevI.BandPassBase*)native, *order, *rippleDB, *f1, *f2, *f3);
 			GC.KeepAlive(this);
 			flag = true;
 		}
@@ -41,7 +41,7 @@ public class ChebyshevIBandPassBase : ChebyshevIBandPassHandle, IFilter
 	public virtual unsafe void Reset()
 	{
 		// The wide state block is at 1248, 8 bytes past the Butterworth band-pass offset.
-		Module1.vm((Dsp.FilterResetStateWide*)((nint)native + 1248));
+		Module1.resetWide((Dsp.FilterResetStateWide*)((nint)native + 1248));
 		GC.KeepAlive(this);
 	}
 

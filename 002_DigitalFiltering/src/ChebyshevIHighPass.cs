@@ -10,7 +10,7 @@ public class ChebyshevIHighPassBase : ChebyshevIHighPassHandle, IFilter
 		bool flag = false;
 		try
 		{
-			Module1.afd((Dsp.ChebyshevI.HighPassBase*)native, *order, *rippleDB, *f1, *f2);
+			Module1.chebyshevIHighPass((Dsp.ChebyshevI.HighPassBase*)native, *order, *rippleDB, *f1, *f2);
 			GC.KeepAlive(this);
 			flag = true;
 		}
@@ -41,7 +41,7 @@ public class ChebyshevIHighPassBase : ChebyshevIHighPassHandle, IFilter
 	public virtual unsafe void Reset()
 	{
 		// The state block is at 800 in this layout.
-		Module1.vl((Dsp.FilterResetState*)((nint)native + 800));
+		Module1.reset((Dsp.FilterResetState*)((nint)native + 800));
 		GC.KeepAlive(this);
 	}
 

@@ -14,7 +14,7 @@ public class ChebyshevILowPassBase : ChebyshevILowPassHandle, IFilter
 		bool flag = false;
 		try
 		{
-			Module1.afe((Dsp.ChebyshevI.LowPassBase*)native, *order, *rippleDB, *f1, *f2);
+			Module1.chebyshevILowPass((Dsp.ChebyshevI.LowPassBase*)native, *order, *rippleDB, *f1, *f2);
 			GC.KeepAlive(this);
 			flag = true;
 		}
@@ -45,7 +45,7 @@ public class ChebyshevILowPassBase : ChebyshevILowPassHandle, IFilter
 	public virtual unsafe void Reset()
 	{
 		// The extra 8 bytes shift the state block to 800.
-		Module1.vl((Dsp.FilterResetState*)((nint)native + 800));
+		Module1.reset((Dsp.FilterResetState*)((nint)native + 800));
 		GC.KeepAlive(this);
 	}
 

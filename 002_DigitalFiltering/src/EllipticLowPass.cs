@@ -13,7 +13,7 @@ public class EllipticLowPassBase : EllipticLowPassHandle, IFilter
 		bool flag = false;
 		try
 		{
-			Module1.aev((Dsp.Elliptic.LowPassBase*)native, *order, *rippleDB, *f1, *f2, *f3);
+			Module1.ellipticLowPass((Dsp.Elliptic.LowPassBase*)native, *order, *rippleDB, *f1, *f2, *f3);
 			GC.KeepAlive(this);
 			flag = true;
 		}
@@ -44,7 +44,7 @@ public class EllipticLowPassBase : EllipticLowPassHandle, IFilter
 	public virtual unsafe void Reset()
 	{
 		// The state block sits at 12864 in the elliptic layout.
-		Module1.vl((Dsp.FilterResetState*)((nint)native + 12864));
+		Module1.reset((Dsp.FilterResetState*)((nint)native + 12864));
 		GC.KeepAlive(this);
 	}
 

@@ -27,30 +27,30 @@ internal static unsafe class Module1
         NativeMemory.Free(native);
     }
 
-    public static void vl(Dsp.FilterResetState* state)
+    public static void reset(Dsp.FilterResetState* state)
     {
         NativeMemory.Clear(state, 80);
     }
 
-    public static void vm(Dsp.FilterResetStateWide* state)
+    public static void resetWide(Dsp.FilterResetStateWide* state)
     {
         NativeMemory.Clear(state, 144);
     }
 
     // Butterworth: f1 sample rate, f2 cutoff or centre, f3 band width.
-    public static void aey(Dsp.Butterworth.LowPassBase* native, int order, double f1, double f2)
+    public static void butterworthLowPass(Dsp.Butterworth.LowPassBase* native, int order, double f1, double f2)
     {
         CheckOrder(order);
         Write(native, 88, new NWaves.Filters.Butterworth.LowPassFilter(f2 / f1, order).Tf, 0, 1);
     }
 
-    public static void aex(Dsp.Butterworth.HighPassBase* native, int order, double f1, double f2)
+    public static void butterworthHighPass(Dsp.Butterworth.HighPassBase* native, int order, double f1, double f2)
     {
         CheckOrder(order);
         Write(native, 88, new NWaves.Filters.Butterworth.HighPassFilter(f2 / f1, order).Tf, 0.5, 1);
     }
 
-    public static void aew(Dsp.Butterworth.BandPassBase* native, int order, double f1, double f2, double f3)
+    public static void butterworthBandPass(Dsp.Butterworth.BandPassBase* native, int order, double f1, double f2, double f3)
     {
         CheckOrder(order);
         Write(native, 88, new NWaves.Filters.Butterworth.BandPassFilter(Low(f1, f2, f3), High(f1, f2, f3), order).Tf, Centre(f1, f2, f3), 1);
@@ -76,19 +76,19 @@ internal static unsafe class Module1
     }
 
     // Chebyshev I: rippleDB is the pass-band ripple; an even order starts the pass band at its bottom.
-    public static void afe(Dsp.ChebyshevI.LowPassBase* native, int order, double rippleDB, double f1, double f2)
+    public static void chebyshevILowPass(Dsp.ChebyshevI.LowPassBase* native, int order, double rippleDB, double f1, double f2)
     {
         CheckOrder(order);
         Write(native, 96, new NWaves.Filters.ChebyshevI.LowPassFilter(f2 / f1, order, rippleDB).Tf, 0, RippleGain(order, rippleDB));
     }
 
-    public static void afd(Dsp.ChebyshevI.HighPassBase* native, int order, double rippleDB, double f1, double f2)
+    public static void chebyshevIHighPass(Dsp.ChebyshevI.HighPassBase* native, int order, double rippleDB, double f1, double f2)
     {
         CheckOrder(order);
         Write(native, 96, new NWaves.Filters.ChebyshevI.HighPassFilter(f2 / f1, order, rippleDB).Tf, 0.5, RippleGain(order, rippleDB));
     }
 
-    public static void afc(Dsp.ChebyshevI.BandPassBase* native, int order, double rippleDB, double f1, double f2, double f3)
+    public static void chebyshevIBandPass(Dsp.ChebyshevI.BandPassBase* native, int order, double rippleDB, double f1, double f2, double f3)
     {
         CheckOrder(order);
         Write(native, 96, new NWaves.Filters.ChebyshevI.BandPassFilter(Low(f1, f2, f3), High(f1, f2, f3), order, rippleDB).Tf, Centre(f1, f2, f3), RippleGain(order, rippleDB));
@@ -96,26 +96,26 @@ internal static unsafe class Module1
 
     // Chebyshev II: rippleDB is the stop-band attenuation, reached at the cutoff (band edges).
     // NWaves' own Chebyshev II is wrong, so its analogue prototype is made here.
-    public static void afb(Dsp.ChebyshevII.LowPassBase* native, int order, double rippleDB, double f1, double f2)
+    public static void chebyshevIILowPass(Dsp.ChebyshevII.LowPassBase* native, int order, double rippleDB, double f1, double f2)
     {
         CheckOrder(order);
         Write(native, 96, ChebyshevII(order, rippleDB, (p, z) => DesignFilter.IirLpTf(f2 / f1, p, z), new[] { 1.0, 1.0 }), 0, 1);
     }
 
-    public static void afa(Dsp.ChebyshevII.HighPassBase* native, int order, double rippleDB, double f1, double f2)
+    public static void chebyshevIIHighPass(Dsp.ChebyshevII.HighPassBase* native, int order, double rippleDB, double f1, double f2)
     {
         CheckOrder(order);
         Write(native, 96, ChebyshevII(order, rippleDB, (p, z) => DesignFilter.IirHpTf(f2 / f1, p, z), new[] { 1.0, -1.0 }), 0.5, 1);
     }
 
-    public static void aez(Dsp.ChebyshevII.BandPassBase* native, int order, double rippleDB, double f1, double f2, double f3)
+    public static void chebyshevIIBandPass(Dsp.ChebyshevII.BandPassBase* native, int order, double rippleDB, double f1, double f2, double f3)
     {
         CheckOrder(order);
         Write(native, 96, ChebyshevII(order, rippleDB, (p, z) => DesignFilter.IirBpTf(Low(f1, f2, f3), High(f1, f2, f3), p, z), new[] { 1.0, 0.0, -1.0 }), Centre(f1, f2, f3), 1);
     }
 
     // Elliptic: rippleDB is the pass-band ripple, f3 the stop-band attenuation in dB.
-    public static void aev(Dsp.Elliptic.LowPassBase* native, int order, double rippleDB, double f1, double f2, double f3)
+    public static void ellipticLowPass(Dsp.Elliptic.LowPassBase* native, int order, double rippleDB, double f1, double f2, double f3)
     {
         CheckOrder(order);
         Write(native, 12160, new NWaves.Filters.Elliptic.LowPassFilter(f2 / f1, order, rippleDB, f3).Tf, 0, RippleGain(order, rippleDB));
