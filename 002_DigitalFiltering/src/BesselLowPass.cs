@@ -6,18 +6,18 @@ public class BesselLowPassBase : BesselLowPassHandle, IFilter
 {
 	public unsafe BesselLowPassBase(int* order, double* f1, double* f2)
 	{
-		// The flag is set only after native setup succeeds, so the finally block disposes the
+		// succeeded is set only after native setup succeeds, so the finally block disposes the
 		// native object only when setup threw, before the exception propagates.
-		bool flag = false;
+		bool succeeded = false;
 		try
 		{
 			Module1.besselLowPass((Dsp.Bessel.LowPassBase*)native, *order, *f1, *f2);
 			GC.KeepAlive(this);
-			flag = true;
+			succeeded = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!succeeded)
 			{
 				Dispose(disposing: true);
 			}
@@ -50,7 +50,7 @@ public class BesselLowPassBase : BesselLowPassHandle, IFilter
 	{
 		// The leading int is the section count; a count of 0 gives a 0×6 array.
 		double[,] array = new double[*(uint*)native, 6];
-		int num = 0;
+		int section = 0;
 		// Guards the do-while, whose body would otherwise run once with no sections.
 		if (0 < *(int*)native)
 		{
@@ -59,17 +59,17 @@ public class BesselLowPassBase : BesselLowPassHandle, IFilter
 			do
 			{
 				// Row order is 40, 24, 32, gain, 8, 16, each multiplied by the gain.
-				array[num, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
-				array[num, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
-				array[num, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
-				array[num, 3] = *(double*)ptr;
-				array[num, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
-				array[num, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
-				num++;
+				array[section, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
+				array[section, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
+				array[section, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
+				array[section, 3] = *(double*)ptr;
+				array[section, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
+				array[section, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
+				section++;
 				// 12 ints equal 48 bytes, one section.
 				ptr += 12;
 			}
-			while (num < *(int*)native);
+			while (section < *(int*)native);
 		}
 		GC.KeepAlive(this);
 		return array;

@@ -7,16 +7,16 @@ public class ButterworthHighPassBase : ButterworthHighPassHandle, IFilter
 	public unsafe ButterworthHighPassBase(int* order, double* f1, double* f2)
 	{
 		// Disposes the native object only when setup threw, before the exception propagates.
-		bool flag = false;
+		bool succeeded = false;
 		try
 		{
 			Module1.butterworthHighPass((Dsp.Butterworth.HighPassBase*)native, *order, *f1, *f2);
 			GC.KeepAlive(this);
-			flag = true;
+			succeeded = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!succeeded)
 			{
 				Dispose(disposing: true);
 			}
@@ -49,7 +49,7 @@ public class ButterworthHighPassBase : ButterworthHighPassHandle, IFilter
 	{
 		// The leading int is the section count; a count of 0 gives a 0×6 array.
 		double[,] array = new double[*(uint*)native, 6];
-		int num = 0;
+		int section = 0;
 		// Guards the do-while, whose body would otherwise run once with no sections.
 		if (0 < *(int*)native)
 		{
@@ -58,17 +58,17 @@ public class ButterworthHighPassBase : ButterworthHighPassHandle, IFilter
 			do
 			{
 				// Row order is 40, 24, 32, gain, 8, 16, each multiplied by the gain.
-				array[num, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
-				array[num, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
-				array[num, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
-				array[num, 3] = *(double*)ptr;
-				array[num, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
-				array[num, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
-				num++;
+				array[section, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
+				array[section, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
+				array[section, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
+				array[section, 3] = *(double*)ptr;
+				array[section, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
+				array[section, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
+				section++;
 				// 12 ints equal 48 bytes, one section.
 				ptr += 12;
 			}
-			while (num < *(int*)native);
+			while (section < *(int*)native);
 		}
 		GC.KeepAlive(this);
 		return array;

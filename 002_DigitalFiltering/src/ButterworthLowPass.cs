@@ -10,18 +10,18 @@ public class ButterworthLowPassBase : ButterworthLowPassHandle, IFilter
 {
 	public unsafe ButterworthLowPassBase(int* order, double* f1, double* f2)
 	{
-		// The flag is set only after native setup succeeds, so the finally block disposes the
+		// succeeded is set only after native setup succeeds, so the finally block disposes the
 		// native object only when setup threw, before the exception propagates.
-		bool flag = false;
+		bool succeeded = false;
 		try
 		{
 			Module1.butterworthLowPass((Dsp.Butterworth.LowPassBase*)native, *order, *f1, *f2);
 			GC.KeepAlive(this);
-			flag = true;
+			succeeded = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!succeeded)
 			{
 				Dispose(disposing: true);
 			}
@@ -58,7 +58,7 @@ public class ButterworthLowPassBase : ButterworthLowPassHandle, IFilter
 	{
 		// The first int of the native object is the section count; a count of 0 gives a 0×6 array.
 		double[,] array = new double[*(uint*)native, 6];
-		int num = 0;
+		int section = 0;
 		// Guards the do-while, whose body would otherwise run once even when there are no
 		// sections.
 		if (0 < *(int*)native)
@@ -71,18 +71,18 @@ public class ButterworthLowPassBase : ButterworthLowPassHandle, IFilter
 			{
 				// Row order is 40, 24, 32, gain, 8, 16, each multiplied by the gain; column 3
 				// holds the gain itself.
-				array[num, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
-				array[num, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
-				array[num, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
-				array[num, 3] = *(double*)ptr;
-				array[num, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
-				array[num, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
-				num++;
+				array[section, 0] = *(double*)((nint)ptr + 24 + 16) * *(double*)ptr;
+				array[section, 1] = *(double*)ptr * *(double*)((nint)ptr + 24);
+				array[section, 2] = *(double*)((nint)ptr + 24 + 8) * *(double*)ptr;
+				array[section, 3] = *(double*)ptr;
+				array[section, 4] = *(double*)((nint)ptr + 24 - 16) * *(double*)ptr;
+				array[section, 5] = *(double*)((nint)ptr + 24 - 8) * *(double*)ptr;
+				section++;
 				// Advancing by 12 ints moves 48 bytes, one section. For example, 3 sections are
 				// read at offsets 88, 136 and 184.
 				ptr += 12;
 			}
-			while (num < *(int*)native);
+			while (section < *(int*)native);
 		}
 		GC.KeepAlive(this);
 		return array;
