@@ -38,13 +38,13 @@ namespace RiderApp
 
                 AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
                 {
-                    AssemblyName a = new AssemblyName(args.Name);
+                    AssemblyName assemblyName = new AssemblyName(args.Name);
                     // Only two-part names such as "DradeNor.X" are served from the container. Any
                     // other name returns null so the runtime keeps probing the usual way.
-                    if (a.Name.StartsWith("DradeNor") && a.Name.Split('.').Length == 2)
+                    if (assemblyName.Name.StartsWith("DradeNor") && assemblyName.Name.Split('.').Length == 2)
                     {
                         // Null means the container lacks the module and shutdown has begun.
-                        byte[] raw = LoadAssembly(a.Name);
+                        byte[] raw = LoadAssembly(assemblyName.Name);
                         return raw == null ? null : Assembly.Load(raw);
                     }
                     return null;
@@ -64,8 +64,8 @@ namespace RiderApp
                 // If the user closes the splash before the main window exists, the application
                 // exits with code 0.
                 initWin.Closed += InitWin_Closed;
-                System.Timers.Timer tt = new System.Timers.Timer();
-                tt.Elapsed += (ts, te) =>
+                System.Timers.Timer timer = new System.Timers.Timer();
+                timer.Elapsed += (ts, te) =>
                 {
                     // System.Timers.Timer raises Elapsed on a pool thread, and Windows may only be
                     // read on the UI thread.
@@ -76,7 +76,7 @@ namespace RiderApp
                         // MainWindow.
                         if (Windows.Count > 1)
                         {
-                            tt.Stop();
+                            timer.Stop();
                             // Unhook before closing the splash so that Close hands over to the
                             // main window instead of ending the process.
                             initWin.Closed -= InitWin_Closed;
@@ -91,19 +91,19 @@ namespace RiderApp
                         }
                     }));
                 };
-                tt.Interval = 100;
-                tt.AutoReset = true;
-                tt.Start();
+                timer.Interval = 100;
+                timer.AutoReset = true;
+                timer.Start();
 
                 IntPtr carrierPtr = Marshal.StringToHGlobalUni(carrierPath);
                 // A null result means success. Anything else points to a UTF-16 error message from
                 // the loader.
-                ushort* data = DradeNor_InitModules((ushort*)carrierPtr);
+                ushort* error = DradeNor_InitModules((ushort*)carrierPtr);
                 Marshal.FreeHGlobal(carrierPtr);
 
-                if (data != null)
+                if (error != null)
                 {
-                    string msg = Marshal.PtrToStringUni((IntPtr)data);
+                    string msg = Marshal.PtrToStringUni((IntPtr)error);
                     MessageBox.Show(msg);
                     this.Shutdown(1);
                     return;
